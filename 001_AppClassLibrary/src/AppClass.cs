@@ -100,8 +100,13 @@ namespace AppClassLibrary
     }
 
 
-    class ServiceControl
+    public class ServiceControl
     {
+        /// <summary>
+        /// The service of the local licence Web API.
+        /// </summary>
+        public const string ServiceName = "LicenseWebAPILocal";
+
         public static void GetProcess()
         {
             Process[] processes = Process.GetProcesses();

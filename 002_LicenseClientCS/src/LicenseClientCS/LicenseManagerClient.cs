@@ -115,7 +115,7 @@ namespace LicenseClientCS
             return new LicenseInfoModel
             {
                 ActivatedDate = fileModel.ActivatedDate,
-                ExpireDate = activeCodeDecodeInfo.ExpireTypeId == (int)expireType.lifeTime ? "Lifetime" : fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : "",
+                ExpireDate = activeCodeDecodeInfo.ExpireTypeId == (int)enumExpireType.Lifetime ? "Lifetime" : fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : "",
                 LicenseKey = fileModel.LicenseKey,
                 Product = fileModel.Product,
                 ProductCode = fileModel.ProductCode,
@@ -171,7 +171,7 @@ namespace LicenseClientCS
                 return new LicenseInfoModel
                 {
                     ActivatedDate = fileModel.ActivatedDate,
-                    ExpireDate = activeCodeDecodeInfo.ExpireTypeId == (int)expireType.lifeTime ? "Lifetime" : fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : "",
+                    ExpireDate = activeCodeDecodeInfo.ExpireTypeId == (int)enumExpireType.Lifetime ? "Lifetime" : fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : "",
                     LicenseKey = fileModel.LicenseKey,
                     Product = fileModel.Product,
                     ProductCode = fileModel.ProductCode,
@@ -213,7 +213,7 @@ namespace LicenseClientCS
             return new LicenseInfoModel
             {
                 ActivatedDate = fileModel.ActivatedDate,
-                ExpireDate = activeCodeDecodeInfo.ExpireTypeId == (int)expireType.lifeTime ? "Lifetime" : fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : "",
+                ExpireDate = activeCodeDecodeInfo.ExpireTypeId == (int)enumExpireType.Lifetime ? "Lifetime" : fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : "",
                 LicenseKey = fileModel.LicenseKey,
                 Product = fileModel.Product,
                 ProductCode = fileModel.ProductCode,
@@ -1662,7 +1662,7 @@ namespace LicenseClientCS
                         licenseInfoModel = new LicenseInfoModel
                         {
                             ActivatedDate = fileModel.ActivatedDate,
-                            ExpireDate = activeCodeDecodeInfo.ExpireTypeId == (int)expireType.lifeTime ? "Lifetime" : fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : "",
+                            ExpireDate = activeCodeDecodeInfo.ExpireTypeId == (int)enumExpireType.Lifetime ? "Lifetime" : fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : "",
                             LicenseKey = fileModel.LicenseKey,
                             Product = fileModel.Product,
                             ProductCode = fileModel.ProductCode,

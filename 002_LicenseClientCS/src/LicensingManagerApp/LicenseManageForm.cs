@@ -12,7 +12,7 @@ using System.Net.Http;
 
 using Utility;
 using Utility.Debug;
-using Utility.InstallProcess.Service;
+using LicenseError = LicenseClientCS.Local.EmumLicenseError;
 
 using LicenseClientCS;
 

@@ -10,6 +10,7 @@ using System.Security.Cryptography;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Newtonsoft.Json;
+using Utility;
 using static System.Net.WebRequestMethods;
 
 namespace LicensingManagerApp
