@@ -10,6 +10,9 @@ namespace LicensingManagerApp
         {
             LicenseWebAPI.Local.NetworkUtil.Initialize();
             Application.EnableVisualStyles();
+            // Under Mono, HttpWebRequest completes on the UI thread's synchronization context, so
+            // the blocking web calls the windows make would wait on themselves until they time out.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             Application.Run(new LicenseRemoteForm());
         }
     }

@@ -103,6 +103,12 @@ namespace LicensingManagerApp
             maskedTextBox_Manual_ActiveCode.Text = "";
             maskedTextBox_Manual_LicenseKey.Text = "";
             maskedTextBox_Manual_RequestCode.Text = "";
+            // With the default format, Text keeps the mask's dashes even when nothing was typed, so
+            // the emptiness checks below would never fire; the codes are read without them.
+            maskedTextBox_Internet_LicenseKey.TextMaskFormat = MaskFormat.ExcludePromptAndLiterals;
+            maskedTextBox_Manual_LicenseKey.TextMaskFormat = MaskFormat.ExcludePromptAndLiterals;
+            maskedTextBox_Manual_RequestCode.TextMaskFormat = MaskFormat.ExcludePromptAndLiterals;
+            maskedTextBox_Manual_ActiveCode.TextMaskFormat = MaskFormat.ExcludePromptAndLiterals;
 
             textBox_LicenseFile_Filename.Text = "";
             label_License_Status_Message.Text = "";
