@@ -138,11 +138,11 @@ namespace LicensingManager.Tests
         }
 
         /// <summary>
-        /// Clicks the control and returns the texts of the modal windows the click opens, one a
+        /// Clicks the control (or raises another of its On... methods) and returns the texts of the modal windows the click opens, one a
         /// line (a message box's message, or a dialog's control texts); null when none opens. Each
         /// is answered with answer, or closed.
         /// </summary>
-        public static string Click(Form form, string control, DialogResult answer = DialogResult.None)
+        public static string Click(Form form, string control, DialogResult answer = DialogResult.None, string method = "OnClick")
         {
             string shown = null;
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
@@ -156,7 +156,7 @@ namespace LicensingManager.Tests
             };
             timer.Start();
             object clicked = Field<object>(form, control);
-            clicked.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(EventArgs) }, null).Invoke(clicked, new object[] { EventArgs.Empty });
+            clicked.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(EventArgs) }, null).Invoke(clicked, new object[] { EventArgs.Empty });
             timer.Stop();
             timer.Dispose();
             return shown;

@@ -183,14 +183,14 @@ namespace LicensingManager.Tests
         }
 
         [Fact]
-        public void StartService_ReportsTheErrorItGets()
+        public void ServiceMenu_ReportsTheErrorItGets()
         {
             WithForm(form =>
             {
-                string shown = Gui.Click(form, "startServiceToolStripMenuItem", DialogResult.Yes);
-                Assert.StartsWith("Do you continue to start the service?\n", shown);
-                Assert.DoesNotContain("Started", shown);
-                Assert.Contains(" - ", form.Text);
+                // Mono has no service control: opening Tools reports it and disables both items.
+                Assert.Equal(ServiceControl.ServiceName + " service not installed", Gui.Click(form, "toolsToolStripMenuItem", method: "OnDropDownShow"));
+                Assert.False(Gui.Field<ToolStripMenuItem>(form, "startServiceToolStripMenuItem").Enabled);
+                Assert.False(Gui.Field<ToolStripMenuItem>(form, "stopServiceToolStripMenuItem").Enabled);
             });
         }
 

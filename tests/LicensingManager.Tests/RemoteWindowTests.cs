@@ -72,14 +72,24 @@ namespace LicensingManager.Tests
         }
 
         [Fact]
-        public void EntireResourceAndCheck_ShowTheRefusal()
+        public void EntireResource_ShowsTheRefusal()
         {
             WithForm((form, server) =>
             {
                 Address(form).Text = server.Host;
-                Assert.Contains("403", Gui.Click(form, "BTN_getLicenseEntireResource"));
-                Assert.Contains("403", Gui.Click(form, "BTN_getCheck"));
-                Assert.Equal(new[] { "/api/getnonce", "/api/getnonce" }, server.Paths.ToArray());
+                Assert.Equal("The remote server returned an error: (403) Forbidden.", Gui.Click(form, "BTN_getLicenseEntireResource"));
+                Assert.Equal("", Gui.Field<Label>(form, "label_License_Status_Message").Text);
+            });
+        }
+
+        [Fact]
+        public void Check_ShowsTheRefusedNonce()
+        {
+            WithForm((form, server) =>
+            {
+                Address(form).Text = server.Host;
+                Assert.Equal("The remote server returned an error: (403) Forbidden.", Gui.Click(form, "BTN_getCheck"));
+                Assert.Equal(new[] { "/api/getnonce" }, server.Paths.ToArray());
             });
         }
 
