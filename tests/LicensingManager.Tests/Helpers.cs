@@ -10,6 +10,7 @@ using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using LicenseClientCS.Local;
 using LicenseWebAPI.Controllers.Models;
 using LicenseWebAPI.Local;
 using Xunit;
@@ -53,7 +54,7 @@ namespace LicensingManager.Tests
         internal static LicenseFileInfo Entry(string key, DateTime? expireDate)
         {
             LicenseFileModel model = new LicenseFileModel { LicenseKey = key, RequestCode = "REQUEST", ActivationCode = "ACTIVATION", ExpireDate = expireDate };
-            string json = Newtonsoft.Json.JsonConvert.SerializeObject(model);
+            string json = model.ToJson();
             return new LicenseFileInfo { LicenseKey = key, LicenseFile = SecureExtension.GetAesEncryptString(SecureExtension.SecureKey, json) };
         }
     }
