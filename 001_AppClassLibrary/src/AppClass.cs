@@ -153,23 +153,25 @@ namespace AppClassLibrary
             {
                 // The constructor alone does not check that the service exists; reading
                 // ServiceName and the other properties queries the service manager.
-                ServiceController myService = new ServiceController(serviceName);
+                using (ServiceController myService = new ServiceController(serviceName))
+                {
 
-                // A constructor never returns null, so this branch never runs; a missing service
-                // shows up only when a property is read and throws, which the catch below turns
-                // into false.
-                if (myService == null)
-                {
-                    Console.WriteLine("No service: " + serviceName);
-                }
-                else
-                {
-                    Console.WriteLine("ServiceName: " + myService.ServiceName);
-                    Console.WriteLine("DisplayName: " + myService.DisplayName);
-                    Console.WriteLine("ServiceType : " + myService.ServiceType.ToString());
-                    Console.WriteLine("StartType : " + myService.StartType.ToString());
-                    Console.WriteLine("Status: " + myService.Status.ToString());
-                    ret = true;
+                    // A constructor never returns null, so this branch never runs; a missing service
+                    // shows up only when a property is read and throws, which the catch below turns
+                    // into false.
+                    if (myService == null)
+                    {
+                        Console.WriteLine("No service: " + serviceName);
+                    }
+                    else
+                    {
+                        Console.WriteLine("ServiceName: " + myService.ServiceName);
+                        Console.WriteLine("DisplayName: " + myService.DisplayName);
+                        Console.WriteLine("ServiceType : " + myService.ServiceType.ToString());
+                        Console.WriteLine("StartType : " + myService.StartType.ToString());
+                        Console.WriteLine("Status: " + myService.Status.ToString());
+                        ret = true;
+                    }
                 }
 
             }
@@ -183,34 +185,38 @@ namespace AppClassLibrary
         }
         public static void StopService3(string serviceName)
         {
-            ServiceController service = new ServiceController(serviceName);
-            if (service != null)
+            using (ServiceController service = new ServiceController(serviceName))
             {
-                TimeSpan timeout = TimeSpan.FromMinutes(1);
-                // Stopping an already stopped service would throw, so Stop is only sent when the
-                // status differs; a service in a pending state still gets Stop.
-                if (service.Status != ServiceControllerStatus.Stopped)
+                if (service != null)
                 {
-                    service.Stop();
-                    // WaitForStatus throws a timeout exception if the service is not Stopped
-                    // within one minute; nothing here catches it, nor the exception from
-                    // constructing or stopping an unknown service.
-                    service.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
+                    TimeSpan timeout = TimeSpan.FromMinutes(1);
+                    // Stopping an already stopped service would throw, so Stop is only sent when the
+                    // status differs; a service in a pending state still gets Stop.
+                    if (service.Status != ServiceControllerStatus.Stopped)
+                    {
+                        service.Stop();
+                        // WaitForStatus throws a timeout exception if the service is not Stopped
+                        // within one minute; nothing here catches it, nor the exception from
+                        // constructing or stopping an unknown service.
+                        service.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
+                    }
                 }
             }
         }
         public static void StartService3(string serviceName)
         {
-            ServiceController service = new ServiceController(serviceName);
-            if (service != null)
+            using (ServiceController service = new ServiceController(serviceName))
             {
-                TimeSpan timeout = TimeSpan.FromMinutes(1);
-                if (service.Status != ServiceControllerStatus.Running)
+                if (service != null)
                 {
-                    service.Start();
-                    // Same rule as the stop path: throws if the service is not Running within one
-                    // minute, and exceptions reach the caller.
-                    service.WaitForStatus(ServiceControllerStatus.Running, timeout);
+                    TimeSpan timeout = TimeSpan.FromMinutes(1);
+                    if (service.Status != ServiceControllerStatus.Running)
+                    {
+                        service.Start();
+                        // Same rule as the stop path: throws if the service is not Running within one
+                        // minute, and exceptions reach the caller.
+                        service.WaitForStatus(ServiceControllerStatus.Running, timeout);
+                    }
                 }
             }
         }
