@@ -21,33 +21,37 @@ namespace LicenseWebAPI.Local
         /// </summary>
         public static void Initialize()
         {
-            RegistryKey networkCardsRegistryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\NetworkCards");
-            if (networkCardsRegistryKey != null)
+            using (RegistryKey networkCardsRegistryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\NetworkCards"))
             {
-                Utility.Debug.Log.TraceLog("NetworkCards exist");
-                string[] subkeyNames = networkCardsRegistryKey.GetSubKeyNames();
-                foreach (string subkey in subkeyNames)
+                if (networkCardsRegistryKey != null)
                 {
-                    RegistryKey subRegistryKey = networkCardsRegistryKey.OpenSubKey(subkey);
-                    string[] valuenames = subRegistryKey.GetValueNames();
-                    foreach (string valuename in valuenames)
+                    Utility.Debug.Log.TraceLog("NetworkCards exist");
+                    string[] subkeyNames = networkCardsRegistryKey.GetSubKeyNames();
+                    foreach (string subkey in subkeyNames)
                     {
-                        // Every value of every subkey is logged before the ServiceName check. A
-                        // value that is null would throw here, and there is no catch in this
-                        // method.
-                        Utility.Debug.Log.TraceLog(String.Format("{0,-8}: {1}", valuename, subRegistryKey.GetValue(valuename).ToString()));
-                        if (valuename == "ServiceName")
+                        using (RegistryKey subRegistryKey = networkCardsRegistryKey.OpenSubKey(subkey))
                         {
-                            HardwareNetworkCards.Add(subRegistryKey.GetValue(valuename).ToString());
+                            string[] valuenames = subRegistryKey.GetValueNames();
+                            foreach (string valuename in valuenames)
+                            {
+                                // Every value of every subkey is logged before the ServiceName check. A
+                                // value that is null would throw here, and there is no catch in this
+                                // method.
+                                Utility.Debug.Log.TraceLog(String.Format("{0,-8}: {1}", valuename, subRegistryKey.GetValue(valuename).ToString()));
+                                if (valuename == "ServiceName")
+                                {
+                                    HardwareNetworkCards.Add(subRegistryKey.GetValue(valuename).ToString());
+                                }
+                            }
                         }
                     }
                 }
-            }
-            else
-            {
-                // When the key is missing, the list stays empty and every lookup returns an empty
-                // result.
-                Utility.Debug.Log.TraceLog("NetworkCards is not exist. ");
+                else
+                {
+                    // When the key is missing, the list stays empty and every lookup returns an empty
+                    // result.
+                    Utility.Debug.Log.TraceLog("NetworkCards is not exist. ");
+                }
             }
         }
 
