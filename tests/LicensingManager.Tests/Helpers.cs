@@ -64,12 +64,13 @@ namespace LicensingManager.Tests
 
     /// <summary>
     /// A server on localhost that answers each path with a set status and body (403 by default)
-    /// and records the paths it was asked for.
+    /// and records the paths it was asked for and their query values v.
     /// </summary>
     sealed class TestServer : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
         public readonly ConcurrentQueue<string> Paths = new ConcurrentQueue<string>();
+        public readonly ConcurrentQueue<string> Values = new ConcurrentQueue<string>();
         public readonly Dictionary<string, Tuple<int, string>> Answers = new Dictionary<string, Tuple<int, string>>();
         public string Host { get; }
 
@@ -92,6 +93,7 @@ namespace LicensingManager.Tests
                 try { context = listener.GetContext(); } catch (Exception) { return; }
                 string path = context.Request.Url.AbsolutePath;
                 Paths.Enqueue(path);
+                if (context.Request.QueryString["v"] != null) Values.Enqueue(context.Request.QueryString["v"]);
                 Tuple<int, string> answer;
                 if (!Answers.TryGetValue(path, out answer)) answer = Tuple.Create(403, "");
                 context.Response.StatusCode = answer.Item1;

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using LicensingManagerApp;
 using Microsoft.Win32;
@@ -58,6 +59,17 @@ namespace LicensingManager.Tests
             WithForm((form, server) =>
             {
                 Assert.Equal("Symmetry is not installed", Gui.Click(form, "BTN_SymmetryFind"));
+                // Under Mono this Windows path names a file in the current directory.
+                const string Ini = @"C:\ProgramData\Security Management System\multimax.ini";
+                File.WriteAllText(Ini, "[multimax]\nServer=symmetry\n");
+                try
+                {
+                    Assert.Equal("Symmetry is not installed", Gui.Click(form, "BTN_SymmetryFind"));
+                }
+                finally
+                {
+                    File.Delete(Ini);
+                }
                 Registry.LocalMachine.CreateSubKey(Multimax).SetValue("DatabaseInstance", "symmetry-db,1433");
                 try
                 {

@@ -187,5 +187,18 @@ namespace LicensingManager.Tests
             }
             Assert.Equal(2, LicenseWebAPIClient.Create(closedHost, "", "", null, null, "http").getNonce().Error);
         }
+
+        [Fact]
+        public void LicenseVerify_SendsTheBase64ValueAsTheServerReadsIt()
+        {
+            using (TestServer server = new TestServer())
+            {
+                LicenseWebAPIClient client = LicenseWebAPIClient.Create(server.Host, "", "", null, null, "http");
+                // "???>>>" is "Pz8/Pj4+" in Base64.
+                Assert.Equal(403, client.LicenseVerify("???>>>").Error);
+                Assert.Equal(403, client.LicenseVerifyAsync("???>>>").Result.Error);
+                Assert.Equal(new[] { "Pz8/Pj4+", "Pz8/Pj4+" }, server.Values.ToArray());
+            }
+        }
     }
 }

@@ -247,6 +247,7 @@ namespace LicenseClientCS
                             HttpWebResponse httpResponse = ex.Response as HttpWebResponse;
                             HttpStatusCode sCode = httpResponse.StatusCode;
                             result.Error = (int)sCode;
+                            httpResponse.Close();
                         }
                     }
                     else if (ex.Status != WebExceptionStatus.RequestCanceled)
@@ -382,6 +383,7 @@ namespace LicenseClientCS
                             HttpWebResponse httpResponse = ex.Response as HttpWebResponse;
                             HttpStatusCode sCode = httpResponse.StatusCode;
                             result.Error = (int)sCode;
+                            httpResponse.Close();
                         }
                     }
                     else if (ex.Status != WebExceptionStatus.RequestCanceled)
@@ -596,6 +598,7 @@ namespace LicenseClientCS
                             HttpWebResponse httpResponse = ex.Response as HttpWebResponse;
                             HttpStatusCode sCode = httpResponse.StatusCode;
                             result.Error = (int)sCode;
+                            httpResponse.Close();
                         }
                     }
                     else if (ex.Status != WebExceptionStatus.RequestCanceled)
@@ -723,6 +726,7 @@ namespace LicenseClientCS
                             HttpWebResponse httpResponse = ex.Response as HttpWebResponse;
                             HttpStatusCode sCode = httpResponse.StatusCode;
                             result.Error = (int)sCode;
+                            httpResponse.Close();
                         }
                     }
                     else if (ex.Status != WebExceptionStatus.RequestCanceled)
@@ -837,6 +841,7 @@ namespace LicenseClientCS
                             HttpWebResponse httpResponse = ex.Response as HttpWebResponse;
                             HttpStatusCode sCode = httpResponse.StatusCode;
                             result.Error = (int)sCode;
+                            httpResponse.Close();
                         }
                     }
                     else if (ex.Status != WebExceptionStatus.RequestCanceled)
@@ -1047,6 +1052,7 @@ namespace LicenseClientCS
                                     HttpWebResponse httpResponse = ex.Response as HttpWebResponse;
                                     HttpStatusCode sCode = httpResponse.StatusCode;
                                     result.Error = (int)sCode;
+                                    httpResponse.Close();
                                 }
                             }
                             else if (ex.Status != WebExceptionStatus.RequestCanceled)
@@ -1086,6 +1092,10 @@ namespace LicenseClientCS
 
 
 
+                }
+                catch (WebException ex) when (ex.Status == WebExceptionStatus.RequestCanceled)
+                {
+                    // The timeout callback's Abort lands here; that callback reports the timeout.
                 }
                 catch (Exception ex)
                 {
@@ -1298,6 +1308,7 @@ namespace LicenseClientCS
                                     HttpWebResponse httpResponse = ex.Response as HttpWebResponse;
                                     HttpStatusCode sCode = httpResponse.StatusCode;
                                     result.Error = (int)sCode;
+                                    httpResponse.Close();
                                 }
                             }
                             else if (ex.Status != WebExceptionStatus.RequestCanceled)
@@ -1335,6 +1346,10 @@ namespace LicenseClientCS
 
 
 
+                }
+                catch (WebException ex) when (ex.Status == WebExceptionStatus.RequestCanceled)
+                {
+                    // The timeout callback's Abort lands here; that callback reports the timeout.
                 }
                 catch (Exception ex)
                 {
@@ -1553,6 +1568,7 @@ namespace LicenseClientCS
                                     HttpWebResponse httpResponse = ex.Response as HttpWebResponse;
                                     HttpStatusCode sCode = httpResponse.StatusCode;
                                     result.Error = (int)sCode;
+                                    httpResponse.Close();
                                 }
                             }
                             else if (ex.Status != WebExceptionStatus.RequestCanceled)
@@ -1590,6 +1606,10 @@ namespace LicenseClientCS
 
 
 
+                }
+                catch (WebException ex) when (ex.Status == WebExceptionStatus.RequestCanceled)
+                {
+                    // The timeout callback's Abort lands here; that callback reports the timeout.
                 }
                 catch (Exception ex)
                 {
@@ -1730,11 +1750,11 @@ namespace LicenseClientCS
                 throw new ArgumentNullException();
             }
 
-            // Example: "abc" gives "YWJj". Base64 output can contain '+', '/' and '=', which go
-            // into the query as produced.
+            // Example: "abc" gives "YWJj". Base64 output can contain '+', '/' and '=', which are
+            // escaped for the query.
             string base64Str = Convert.ToBase64String(Encoding.UTF8.GetBytes(value));
 
-            param = "?v=" + base64Str;
+            param = "?v=" + Uri.EscapeDataString(base64Str);
 
             Uri hostUri = new Uri(string.Format("{0}{1}{2}", UriScheme, Uri.SchemeDelimiter, Host));
             Uri relativeUri = new Uri(apiPath + param, UriKind.Relative);
@@ -1795,6 +1815,7 @@ namespace LicenseClientCS
                                     HttpWebResponse httpResponse = ex.Response as HttpWebResponse;
                                     HttpStatusCode sCode = httpResponse.StatusCode;
                                     result.Error = (int)sCode;
+                                    httpResponse.Close();
                                 }
                             }
                             else if (ex.Status != WebExceptionStatus.RequestCanceled)
@@ -1854,7 +1875,7 @@ namespace LicenseClientCS
 
             string base64Str = Convert.ToBase64String(Encoding.UTF8.GetBytes(value));
 
-            param = "?v=" + base64Str;
+            param = "?v=" + Uri.EscapeDataString(base64Str);
 
 
             Uri hostUri = new Uri(string.Format("{0}{1}{2}", UriScheme, Uri.SchemeDelimiter, Host));

@@ -87,41 +87,43 @@ namespace LicenseClientCS
         {
             string ip = "";
 
-            RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Group4\Multimax\Multimax");
-            if (key != null)
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Group4\Multimax\Multimax"))
             {
-                Log.TraceLog("Symmetry installed");
-                foreach (String s in key.GetValueNames())
+                if (key != null)
                 {
-                    // Every value under the key is traced, not only DatabaseInstance, to help
-                    // diagnose an installation.
-                    Log.TraceLog(String.Format("{0,-8}: {1}", s, key.GetValue(s).ToString()));
-                    if (s == "DatabaseInstance")
+                    Log.TraceLog("Symmetry installed");
+                    foreach (String s in key.GetValueNames())
                     {
-                        string uri = key.GetValue(s).ToString();
-                        if (uri.Contains(","))
+                        // Every value under the key is traced, not only DatabaseInstance, to help
+                        // diagnose an installation.
+                        Log.TraceLog(String.Format("{0,-8}: {1}", s, key.GetValue(s).ToString()));
+                        if (s == "DatabaseInstance")
                         {
-                            // address,port
-                            ip = uri.Split(',')[0];
-                        }
-                        else if (uri.Contains(":"))
-                        {
-                            // http://192.168.219.106:8080
-                            Uri _uri = new Uri(string.Format("http://{0}", uri));
-                            ip = _uri.Host;
-                        }
-                        else
-                        {
-                            // http://192.168.219.106
-                            Uri _uri = new Uri(string.Format("http://{0}", uri));
-                            ip = _uri.Host;
+                            string uri = key.GetValue(s).ToString();
+                            if (uri.Contains(","))
+                            {
+                                // address,port
+                                ip = uri.Split(',')[0];
+                            }
+                            else if (uri.Contains(":"))
+                            {
+                                // http://192.168.219.106:8080
+                                Uri _uri = new Uri(string.Format("http://{0}", uri));
+                                ip = _uri.Host;
+                            }
+                            else
+                            {
+                                // http://192.168.219.106
+                                Uri _uri = new Uri(string.Format("http://{0}", uri));
+                                ip = _uri.Host;
+                            }
                         }
                     }
                 }
-            }
-            else
-            {
-                Log.TraceLog("Symmetry is not exist. ");
+                else
+                {
+                    Log.TraceLog("Symmetry is not exist. ");
+                }
             }
 
             return ip;
@@ -129,7 +131,8 @@ namespace LicenseClientCS
 
         /// <summary>
         /// Same parsing as Address_FromRegistry, but the value comes from the DatabaseInstance
-        /// entry in the multimax section of the ini file. Returns "" if the file does not exist.
+        /// entry in the multimax section of the ini file. Returns "" if the file or the entry does
+        /// not exist.
         /// </summary>
         public string Addres_FromInstalledFile()
         {
@@ -151,7 +154,7 @@ namespace LicenseClientCS
                     Uri _uri = new Uri(string.Format("http://{0}", uri));
                     ip = _uri.Host;
                 }
-                else
+                else if (uri != "")
                 {
                     // http://192.168.219.106
                     Uri _uri = new Uri(string.Format("http://{0}", uri));

@@ -167,26 +167,28 @@ namespace LicensingManagerApp
         {
             try
             {
-                var controller = new ServiceController(ServiceControl.ServiceName);
-                if (controller.Status.Equals(ServiceControllerStatus.Stopped))
+                using (var controller = new ServiceController(ServiceControl.ServiceName))
                 {
-                    startServiceToolStripMenuItem.Enabled = true;
-                    stopServiceToolStripMenuItem.Enabled = false;
-                }
-                else if (controller.Status.Equals(ServiceControllerStatus.Running))
-                {
-                    startServiceToolStripMenuItem.Enabled = false;
-                    stopServiceToolStripMenuItem.Enabled = true;
-                }
-                else if (controller.Status.Equals(ServiceControllerStatus.StartPending))
-                {
-                    startServiceToolStripMenuItem.Enabled = false;
-                    stopServiceToolStripMenuItem.Enabled = false;
-                }
-                else if (controller.Status.Equals(ServiceControllerStatus.StopPending))
-                {
-                    startServiceToolStripMenuItem.Enabled = false;
-                    stopServiceToolStripMenuItem.Enabled = false;
+                    if (controller.Status.Equals(ServiceControllerStatus.Stopped))
+                    {
+                        startServiceToolStripMenuItem.Enabled = true;
+                        stopServiceToolStripMenuItem.Enabled = false;
+                    }
+                    else if (controller.Status.Equals(ServiceControllerStatus.Running))
+                    {
+                        startServiceToolStripMenuItem.Enabled = false;
+                        stopServiceToolStripMenuItem.Enabled = true;
+                    }
+                    else if (controller.Status.Equals(ServiceControllerStatus.StartPending))
+                    {
+                        startServiceToolStripMenuItem.Enabled = false;
+                        stopServiceToolStripMenuItem.Enabled = false;
+                    }
+                    else if (controller.Status.Equals(ServiceControllerStatus.StopPending))
+                    {
+                        startServiceToolStripMenuItem.Enabled = false;
+                        stopServiceToolStripMenuItem.Enabled = false;
+                    }
                 }
             }
             catch (Exception)
@@ -200,6 +202,7 @@ namespace LicensingManagerApp
         {
             AboutFormDlg dlg = new AboutFormDlg();
             dlg.ShowDialog(this);
+            dlg.Dispose();
         }
 
         private void ExitToolStripMenuItem_Click(object sender, EventArgs e)
@@ -289,10 +292,12 @@ namespace LicensingManagerApp
         {
             try
             {
-                var controller = new ServiceController(ServiceControl.ServiceName);
-                // The title becomes the product info followed by the service status name, for
-                // example "<product> - Running".
-                this.Text = $"{AppExtension.ProductInfo()} - {controller.Status.ToString()}";
+                using (var controller = new ServiceController(ServiceControl.ServiceName))
+                {
+                    // The title becomes the product info followed by the service status name, for
+                    // example "<product> - Running".
+                    this.Text = $"{AppExtension.ProductInfo()} - {controller.Status.ToString()}";
+                }
             }
             catch (Exception ex)
             {

@@ -105,6 +105,7 @@ namespace LicensingManagerApp
         {
             AboutFormDlg form = new AboutFormDlg();
             form.ShowDialog();
+            form.Dispose();
         }
 
         private void LicenseRemoteForm_Load(object sender, EventArgs e)

@@ -22,43 +22,45 @@ namespace LicensingManagerApp
             string rst = "";
             // Only the 32-bit registry view path is read; when the key is missing the result stays
             // empty.
-            RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Group4\Multimax\Multimax");
-            if (key != null)
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Group4\Multimax\Multimax"))
             {
-                TraiceLog("Symmetry installed");
-                var valueNames = key.GetValueNames();
-                foreach (var valueName in valueNames)
+                if (key != null)
                 {
-                    // Every value under the key is logged, and GetValue(...).ToString() is called
-                    // on each, so the names and values of the whole entry appear in the trace.
-                    TraiceLog(string.Format("{0,-8}: {1}", valueName, key.GetValue(valueName).ToString()));
-                    if (valueName == "DatabaseInstance")
+                    TraiceLog("Symmetry installed");
+                    var valueNames = key.GetValueNames();
+                    foreach (var valueName in valueNames)
                     {
-                        string parseValue = key.GetValue(valueName).ToString();
-                        if (parseValue.Contains(","))
+                        // Every value under the key is logged, and GetValue(...).ToString() is called
+                        // on each, so the names and values of the whole entry appear in the trace.
+                        TraiceLog(string.Format("{0,-8}: {1}", valueName, key.GetValue(valueName).ToString()));
+                        if (valueName == "DatabaseInstance")
                         {
-                            // For "host,port" keep only the text before the first comma as the
-                            // host.
-                            rst = parseValue.Split(',')[0];
-                        }
-                        else if (parseValue.Contains(":"))
-                        {
-                            // Prefixing a scheme lets Uri parse "host:port" and drop the port; a
-                            // value Uri cannot parse throws UriFormatException here.
-                            Uri uri = new Uri(@"http://" + parseValue);
-                            rst = uri.Host;
-                        }
-                        else
-                        {
-                            Uri uri = new Uri(@"http://" + parseValue);
-                            rst = uri.Host;
+                            string parseValue = key.GetValue(valueName).ToString();
+                            if (parseValue.Contains(","))
+                            {
+                                // For "host,port" keep only the text before the first comma as the
+                                // host.
+                                rst = parseValue.Split(',')[0];
+                            }
+                            else if (parseValue.Contains(":"))
+                            {
+                                // Prefixing a scheme lets Uri parse "host:port" and drop the port; a
+                                // value Uri cannot parse throws UriFormatException here.
+                                Uri uri = new Uri(@"http://" + parseValue);
+                                rst = uri.Host;
+                            }
+                            else
+                            {
+                                Uri uri = new Uri(@"http://" + parseValue);
+                                rst = uri.Host;
+                            }
                         }
                     }
                 }
-            }
-            else
-            {
-                TraiceLog("Symmetry is not exist. ");
+                else
+                {
+                    TraiceLog("Symmetry is not exist. ");
+                }
             }
             // Returns "" when the key or the DatabaseInstance value is absent; if the value occurs
             // once, its parsed host is returned.
@@ -82,7 +84,7 @@ namespace LicensingManagerApp
                     Uri uri = new Uri(@"http://" + dbInst);
                     rst = uri.Host;
                 }
-                else
+                else if (dbInst != "")
                 {
                     Uri uri = new Uri(@"http://" + dbInst);
                     rst = uri.Host;

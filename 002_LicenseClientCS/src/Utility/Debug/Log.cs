@@ -26,7 +26,7 @@ namespace Utility.Debug
             if (format.Contains("{") && format.Contains("}"))
                 System.Diagnostics.Trace.WriteLine($"[{DateTime.Now.ToString(timeformat)}]" + string.Format(format, args));
             else
-                System.Diagnostics.Trace.WriteLine(string.Format($"[{DateTime.Now.ToString(timeformat)}]{args}: ") + format);
+                System.Diagnostics.Trace.WriteLine($"[{DateTime.Now.ToString(timeformat)}]{string.Join(", ", args)}: " + format);
             System.Diagnostics.Trace.Flush();
 #endif
         }
@@ -50,7 +50,7 @@ namespace Utility.Debug
 
                 System.Diagnostics.Trace.WriteLine($"[{DateTime.Now.ToString(timeformat)}]" + string.Format(format, args));
             else
-                System.Diagnostics.Trace.WriteLine(string.Format($"[{DateTime.Now.ToString(timeformat)}]{args}: ") + format);
+                System.Diagnostics.Trace.WriteLine($"[{DateTime.Now.ToString(timeformat)}]{string.Join(", ", args)}: " + format);
             System.Diagnostics.Trace.Flush();
         }
     }
