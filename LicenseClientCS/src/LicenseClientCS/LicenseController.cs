@@ -91,7 +91,7 @@ namespace LicenseClientCS
             var info = new LicenseInfoModel()
             {
                 ActivatedDate = x.ActivatedDate,
-                ExpireDate = activationInfo.ExpireTypeId == 9 ? "Lifetime" : ((x.ExpireDate.HasValue ? x.ExpireDate.Value.ToShortDateString() : "")),
+                ExpireDate = activationInfo.ExpireTypeId == (int)enumExpireType.Lifetime ? "Lifetime" : ((x.ExpireDate.HasValue ? x.ExpireDate.Value.ToShortDateString() : "")),
                 LicenseKey = x.LicenseKey,
                 Product = x.Product,
                 ProductCode = x.ProductCode,
@@ -152,7 +152,7 @@ namespace LicenseClientCS
             return new LicenseInfoModel()
             {
                 ActivatedDate = fileModel.ActivatedDate,
-                ExpireDate = activationInfo.ExpireTypeId == 9 ? "Lifetime" : (fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : ""),
+                ExpireDate = activationInfo.ExpireTypeId == (int)enumExpireType.Lifetime ? "Lifetime" : (fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : ""),
                 LicenseKey = fileModel.LicenseKey,
                 Product = fileModel.Product,
                 ProductCode = fileModel.ProductCode,
@@ -204,7 +204,7 @@ namespace LicenseClientCS
                 return new LicenseInfoModel()
                 {
                     ActivatedDate = fileModel.ActivatedDate,
-                    ExpireDate = activeCodeDecodeInfo.ExpireTypeId == 9 ? "Lifetime" : (fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : ""),
+                    ExpireDate = activeCodeDecodeInfo.ExpireTypeId == (int)enumExpireType.Lifetime ? "Lifetime" : (fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : ""),
                     LicenseKey = fileModel.LicenseKey,
                     Product = fileModel.Product,
                     ProductCode = fileModel.ProductCode,
@@ -368,7 +368,7 @@ namespace LicenseClientCS
                     var fileModel = new LicenseInfoModel()
                     {
                         ActivatedDate = fileModel2.ActivatedDate,
-                        ExpireDate = activeCodeDecodeInfo.ExpireTypeId == 9 ? enumExpireType.Lifetime.ToString() : (fileModel2.ExpireDate.HasValue ? fileModel2.ExpireDate.Value.ToShortDateString() : ""),
+                        ExpireDate = activeCodeDecodeInfo.ExpireTypeId == (int)enumExpireType.Lifetime ? enumExpireType.Lifetime.ToString() : (fileModel2.ExpireDate.HasValue ? fileModel2.ExpireDate.Value.ToShortDateString() : ""),
                         LicenseKey = fileModel2.LicenseKey,
                         Product = fileModel2.Product,
                         ProductCode = fileModel2.ProductCode,
@@ -1868,7 +1868,7 @@ namespace LicenseClientCS
                         licenseInfo = new LicenseInfoModel()
                         {
                             ActivatedDate = fileModel.ActivatedDate,
-                            ExpireDate = activeCodeDecodeInfo.ExpireTypeId == 9 ? "Lifetime" : (fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : ""),
+                            ExpireDate = activeCodeDecodeInfo.ExpireTypeId == (int)enumExpireType.Lifetime ? "Lifetime" : (fileModel.ExpireDate.HasValue ? fileModel.ExpireDate.Value.ToShortDateString() : ""),
                             LicenseKey = fileModel.LicenseKey,
                             Product = fileModel.Product,
                             ProductCode = fileModel.ProductCode,
